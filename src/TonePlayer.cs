@@ -9,7 +9,7 @@ namespace ZalleDor
     /// <summary>
     /// Plays mono 16-bit 44.1 kHz PCM sine tones built in memory as WAV data.
     /// </summary>
-    class TonePlayer
+    public class TonePlayer
     {
 
         /// <summary>
@@ -70,7 +70,13 @@ namespace ZalleDor
             if (synchronis)
                 new SoundPlayer(mStrm).PlaySync();
             else
-                new SoundPlayer(mStrm).Play();
+            {
+                // Play reads the sound later, so the player loads its own copy before the stream
+                // is closed below.
+                SoundPlayer player = new SoundPlayer(mStrm);
+                player.Load();
+                player.Play();
+            }
 
 
             writer.Close();

@@ -13,7 +13,7 @@ namespace ZalleDor
     /// Settings live as flat &lt;TAG&gt;value&lt;/TAG&gt; entries, each preceded by "\r\n", in one
     /// string; tag names are upper-cased on every call, so the caller's casing does not matter.
     /// </summary>
-    class UserPreferencesGeneric
+    public class UserPreferencesGeneric
     {
         public string preferenceData
             = "<?xml version=\"1.0\" encoding=\"UTF-8\"?>";

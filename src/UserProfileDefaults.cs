@@ -8,7 +8,7 @@ namespace ZalleDor
     /// Each method returns the full path it created or found, or the literal string "ERROR" when no
     /// folder chain could be made.
     /// </summary>
-    class UserProfileDefaults
+    public class UserProfileDefaults
     {
         
 
