@@ -130,29 +130,17 @@ namespace ZalleDor.Tests
             }
         }
 
-        private static Form MakeSmallForm(out Button button)
-        {
-            Form f = new Form();
-            f.ClientSize = new Size(400, 200);
-            Panel p = new Panel();
-            p.Bounds = new Rectangle(0, 0, 200, 100);
-            button = new Button();
-            button.Bounds = new Rectangle(40, 20, 80, 40);
-            p.Controls.Add(button);
-            f.Controls.Add(p);
-            return f;
-        }
-
         [Fact]
         public void UserManualResizeScalesChildrenByTheClientChange()
         {
             Button button;
-            using (Form f = MakeSmallForm(out button))
+            ListView list;
+            using (Form f = MakeForm(out button, out list))
             {
                 FormResize.UserManualResizeBegin(f);
-                f.ClientSize = new Size(200, 100);
+                f.ClientSize = new Size(900, 450);
                 FormResize.UserManualResizeEnd(f, false);
-                Assert.Equal(new Rectangle(20, 10, 40, 20), button.Bounds);
+                Assert.Equal(new Rectangle(90, 45, 180, 90), button.Bounds);
             }
         }
 
@@ -160,31 +148,32 @@ namespace ZalleDor.Tests
         public void UserManualResizeEndLeavesControlsWhenNothingToScale()
         {
             Button button;
+            ListView list;
             // Unchanged size.
-            using (Form f = MakeSmallForm(out button))
+            using (Form f = MakeForm(out button, out list))
             {
                 FormResize.UserManualResizeBegin(f);
                 FormResize.UserManualResizeEnd(f, false);
-                Assert.Equal(new Rectangle(40, 20, 80, 40), button.Bounds);
+                Assert.Equal(new Rectangle(180, 90, 360, 180), button.Bounds);
             }
             // Begun minimized.
-            using (Form f = MakeSmallForm(out button))
+            using (Form f = MakeForm(out button, out list))
             {
                 f.WindowState = FormWindowState.Minimized;
                 FormResize.UserManualResizeBegin(f);
                 f.WindowState = FormWindowState.Normal;
-                f.ClientSize = new Size(200, 100);
+                f.ClientSize = new Size(900, 450);
                 FormResize.UserManualResizeEnd(f, false);
-                Assert.Equal(new Rectangle(40, 20, 80, 40), button.Bounds);
+                Assert.Equal(new Rectangle(180, 90, 360, 180), button.Bounds);
             }
             // Ended maximized.
-            using (Form f = MakeSmallForm(out button))
+            using (Form f = MakeForm(out button, out list))
             {
                 FormResize.UserManualResizeBegin(f);
-                f.ClientSize = new Size(200, 100);
+                f.ClientSize = new Size(900, 450);
                 f.WindowState = FormWindowState.Maximized;
                 FormResize.UserManualResizeEnd(f, false);
-                Assert.Equal(new Rectangle(40, 20, 80, 40), button.Bounds);
+                Assert.Equal(new Rectangle(180, 90, 360, 180), button.Bounds);
             }
         }
 
