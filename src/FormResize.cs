@@ -101,8 +101,8 @@ namespace ZalleDor
             }
         
             // Expand the location of the form around the center
-            qForm.Left = (r.Width - qForm.Width) / 2;
-            qForm.Top = (r.Height - qForm.Height) / 2;
+            qForm.Left = r.Left + (r.Width - qForm.Width) / 2;
+            qForm.Top = r.Top + (r.Height - qForm.Height) / 2;
 
             //Determine the need for resizing fonts
                 fontChangeRatio = DetermineFontSizeRatio(qForm, localStartingClientSizeWidth, localStartingClientSizeHeight, ForceNormalFontSize);
@@ -147,7 +147,7 @@ namespace ZalleDor
 
         /// <summary>
         /// fontBehavior 0 always scales, 1 only when the client height shrank, 2 only when it grew,
-        /// 3 or more never.
+        /// 3 or more never. A control that takes the form's font already has it scaled.
         /// </summary>
         private static void ResizeFont(Form qForm, Control ctl, int fontBehavior, int OldHeight,float FontChangeRatio)
         {
@@ -158,7 +158,7 @@ namespace ZalleDor
                     if (!((fontBehavior == 1) && ( qForm.ClientSize.Height < OldHeight )))
                         keepFont = !((fontBehavior == 2) && (qForm.ClientSize.Height > OldHeight));
 
-                if (!keepFont)
+                if (!keepFont && !ReferenceEquals(ctl.Font, qForm.Font))
                 {
                     ctl.Font = new Font(ctl.Font.Name, ctl.Font.Size * FontChangeRatio, ctl.Font.Style, ctl.Font.Unit);
                 }
@@ -220,7 +220,10 @@ namespace ZalleDor
             {
                 // Divides out the screen DPI relative to 96; at 120 DPI the ratio is multiplied by
                 // 0.8.
-                fontChangeRatio = fontChangeRatio * ((float)96) / ((float)qForm.CreateGraphics().DpiX);
+                using (Graphics g = qForm.CreateGraphics())
+                {
+                    fontChangeRatio = fontChangeRatio * ((float)96) / ((float)g.DpiX);
+                }
             }
 
             return fontChangeRatio;
@@ -230,8 +233,8 @@ namespace ZalleDor
         {
             Rectangle r = Screen.PrimaryScreen.WorkingArea;
 
-            qForm.Left = (r.Width - qForm.Width) / 2;
-            qForm.Top = (r.Height - qForm.Height) / 2;
+            qForm.Left = r.Left + (r.Width - qForm.Width) / 2;
+            qForm.Top = r.Top + (r.Height - qForm.Height) / 2;
         }
 
         /// <summary>
@@ -434,8 +437,9 @@ namespace ZalleDor
 
 
         /// <summary>
-        /// Accepts the rectangle if any part lies within the screen size measured from 0, 0; e.g.
-        /// top -50 with height 100 passes. The form is shown only through UserManualResizeEnd, so
+        /// Accepts the rectangle if any part lies within the screen size measured from 0, 0, or
+        /// within the virtual screen when StartOnPrimaryScreen is false; e.g. top -50 with height
+        /// 100 passes. The form is shown only through UserManualResizeEnd, so
         /// only when the size changes and ResizeIndividualControls is true.
         /// </summary>
         public static bool CheckForValidManualLocationAndSizeAndShow(Form f,int left,int top, 
@@ -444,14 +448,19 @@ namespace ZalleDor
         {
             int MaxScreenHeight = Screen.PrimaryScreen.WorkingArea.Height;
             int MaxScreenWidth = Screen.PrimaryScreen.WorkingArea.Width;
+            int MinScreenTop = 0;
+            int MinScreenLeft = 0;
 
             if (!StartOnPrimaryScreen)
             {
-                MaxScreenHeight = SystemInformation.VirtualScreen.Height;
-                MaxScreenWidth = SystemInformation.VirtualScreen.Width;
+                // The virtual screen may start left of or above the primary screen.
+                MinScreenTop = SystemInformation.VirtualScreen.Top;
+                MinScreenLeft = SystemInformation.VirtualScreen.Left;
+                MaxScreenHeight = SystemInformation.VirtualScreen.Bottom;
+                MaxScreenWidth = SystemInformation.VirtualScreen.Right;
             }
 
-            if (height > 0 && width > 0 && top < MaxScreenHeight && (top + height) > 0 && left < MaxScreenWidth && (width + left) > 0)
+            if (height > 0 && width > 0 && top < MaxScreenHeight && (top + height) > MinScreenTop && left < MaxScreenWidth && (width + left) > MinScreenLeft)
             {
                 // Valid top, height, left, width   - Set them and show
                 f.Top = top;

@@ -174,7 +174,8 @@ namespace ZalleDor
                     }
 
                 }
-                
+                // A save that gets through gives the next failing save its six attempts again.
+                iterationcounter = 0;
             }
             catch (Exception IO)
             {

@@ -20,7 +20,8 @@ namespace ZalleDor
             string workingEnvVarFolderFixed = "ERROR";
 
 
-            if (workingEnvVarFolder.Length == 0)
+            // An undefined variable comes back unexpanded.
+            if (workingEnvVarFolder.Length == 0 || workingEnvVarFolder == s)
             {
                 // Fall back to the drive root of the program folder, trimmed so "C:\" becomes "C:"
                 // before a backslash is added.
@@ -140,7 +141,8 @@ namespace ZalleDor
             }
           
             string workingEnvVarFolderFixed = "ERROR";
-            if (workingEnvVarFolder.Length > 0)
+            // An undefined variable comes back unexpanded and gives "ERROR".
+            if (workingEnvVarFolder.Length > 0 && workingEnvVarFolder != s)
             {
                 workingEnvVarFolderFixed = CreateDirectoryLoop(workingEnvVarFolder, qWorkingFolder);
                 return workingEnvVarFolderFixed;

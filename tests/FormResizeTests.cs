@@ -47,19 +47,24 @@ namespace ZalleDor.Tests
                 double ratio = (double)r.Height / 1050;
                 if (Convert.ToInt32(1800 * ratio) + adjW > r.Width)
                     ratio = (double)r.Width / 1920;
+                // A control without a font of its own takes the form's.
+                Label label = new Label();
+                f.Controls.Add(label);
+                float formFont = f.Font.Size;
 
                 FormResize.Resize(f);
 
                 Assert.False(f.Visible);
                 Assert.Equal(Convert.ToInt32(1800 * ratio), f.ClientSize.Width);
                 Assert.Equal(Convert.ToInt32(900 * ratio), f.ClientSize.Height);
-                Assert.Equal((r.Width - f.Width) / 2, f.Left);
-                Assert.Equal((r.Height - f.Height) / 2, f.Top);
+                Assert.Equal(r.Left + (r.Width - f.Width) / 2, f.Left);
+                Assert.Equal(r.Top + (r.Height - f.Height) / 2, f.Top);
                 Assert.Equal(180 * f.ClientSize.Width / 1800, button.Left);
                 Assert.Equal(180 * f.ClientSize.Height / 900, button.Height);
                 Assert.Equal(900 * f.ClientSize.Width / 1800, list.Left);
                 Assert.Equal(360 * f.ClientSize.Width / 1800, list.Columns[0].Width);
                 Assert.True(button.Font.Size < 20f);
+                Assert.Equal(formFont * button.Font.Size / 20f, label.Font.Size, 2);
             }
         }
 
@@ -113,7 +118,7 @@ namespace ZalleDor.Tests
                 Assert.Equal(10f, button.Font.Size, 1);
                 Assert.Equal(180, list.Columns[0].Width);
                 Rectangle r = Screen.PrimaryScreen.WorkingArea;
-                Assert.Equal((r.Width - f.Width) / 2, f.Left);
+                Assert.Equal(r.Left + (r.Width - f.Width) / 2, f.Left);
             }
         }
 
@@ -125,8 +130,8 @@ namespace ZalleDor.Tests
                 f.Size = new Size(200, 100);
                 FormResize.CenterForm(f);
                 Rectangle r = Screen.PrimaryScreen.WorkingArea;
-                Assert.Equal((r.Width - 200) / 2, f.Left);
-                Assert.Equal((r.Height - 100) / 2, f.Top);
+                Assert.Equal(r.Left + (r.Width - 200) / 2, f.Left);
+                Assert.Equal(r.Top + (r.Height - 100) / 2, f.Top);
             }
         }
 
