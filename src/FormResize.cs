@@ -101,8 +101,7 @@ namespace ZalleDor
             }
         
             // Expand the location of the form around the center
-            qForm.Left = r.Left + (r.Width - qForm.Width) / 2;
-            qForm.Top = r.Top + (r.Height - qForm.Height) / 2;
+            CenterForm(qForm);
 
             //Determine the need for resizing fonts
                 fontChangeRatio = DetermineFontSizeRatio(qForm, localStartingClientSizeWidth, localStartingClientSizeHeight, ForceNormalFontSize);
