@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
 
@@ -198,20 +197,20 @@ namespace ZalleDor
         /// </summary>
         private static float DetermineFontSizeRatio(Form qForm, float OldWidth, float OldHeight,bool ForceNormalFontSize)
         {
-            float fontChangeRatio = (float) qForm.ClientSize.Height / (float) OldHeight;;
+            float fontChangeRatio = qForm.ClientSize.Height / OldHeight;
 
             if (fontChangeRatio > 1)
             {
-                if ((((float)qForm.ClientSize.Width) / OldWidth) < fontChangeRatio)
+                if ((qForm.ClientSize.Width / OldWidth) < fontChangeRatio)
                 {
-                    fontChangeRatio = ((float)qForm.ClientSize.Width) / OldWidth;
+                    fontChangeRatio = qForm.ClientSize.Width / OldWidth;
                 }
             }
             else
             {
-                if ((((float)qForm.ClientSize.Width) / OldWidth) > fontChangeRatio)
+                if ((qForm.ClientSize.Width / OldWidth) > fontChangeRatio)
                 {
-                    fontChangeRatio = ((float)qForm.ClientSize.Width) / OldWidth;
+                    fontChangeRatio = qForm.ClientSize.Width / OldWidth;
                 }
             }
 
@@ -221,7 +220,7 @@ namespace ZalleDor
                 // 0.8.
                 using (Graphics g = qForm.CreateGraphics())
                 {
-                    fontChangeRatio = fontChangeRatio * ((float)96) / ((float)g.DpiX);
+                    fontChangeRatio = fontChangeRatio * 96 / g.DpiX;
                 }
             }
 
@@ -266,7 +265,7 @@ namespace ZalleDor
 
             // Convert.ToInt16 rounds to the nearest whole number, ties to even, and throws
             // OverflowException above 32767.
-            qForm.ClientSize = new System.Drawing.Size(Convert.ToInt16((qForm.ClientSize.Width) * reduction), (Convert.ToInt16(qForm.ClientSize.Height * reduction)));
+            qForm.ClientSize = new Size(Convert.ToInt16(qForm.ClientSize.Width * reduction), Convert.ToInt16(qForm.ClientSize.Height * reduction));
 
             CenterForm(qForm);
             qForm.Visible = true;
@@ -297,21 +296,21 @@ namespace ZalleDor
         {
             if (ctl.Height > 1)
             {
-                ctl.Height = Convert.ToInt16((ctl.Height * reduction));
+                ctl.Height = Convert.ToInt16(ctl.Height * reduction);
             }
             if (ctl.Width > 1)
             {
-                ctl.Width =  Convert.ToInt16((ctl.Width * reduction));
+                ctl.Width = Convert.ToInt16(ctl.Width * reduction);
             }
-            ctl.Left = Convert.ToInt16((ctl.Left * reduction));
-            ctl.Top = Convert.ToInt16((ctl.Top * reduction));
+            ctl.Left = Convert.ToInt16(ctl.Left * reduction);
+            ctl.Top = Convert.ToInt16(ctl.Top * reduction);
 
             if (ctl is ListView)
             {
                 ListView l = ctl as ListView;
                 for (int i = 0; i < l.Columns.Count; i++)
                 {
-                    l.Columns[i].Width = Convert.ToInt16((l.Columns[i].Width * reduction));
+                    l.Columns[i].Width = Convert.ToInt16(l.Columns[i].Width * reduction);
                 }
             }
         }
@@ -362,8 +361,8 @@ namespace ZalleDor
 
                             // E.g. a client going from 800 to 600 high gives 0.75; the int casts
                             // below truncate.
-                            double heightChangeRatio = (float)f.ClientSize.Height / (float)StartingResizeClientHeight;
-                            double widthChangeRatio = (float)f.ClientSize.Width / (float)StartingResizeClientWidth;
+                            double heightChangeRatio = (float)f.ClientSize.Height / StartingResizeClientHeight;
+                            double widthChangeRatio = (float)f.ClientSize.Width / StartingResizeClientWidth;
 
                             foreach (Control c in f.Controls)
                             {
@@ -382,7 +381,7 @@ namespace ZalleDor
                                     ListView l = c as ListView;
                                     for (int i = 0; i < l.Columns.Count; i++)
                                     {
-                                        l.Columns[i].Width = (int)Convert.ToInt16(l.Columns[i].Width * widthChangeRatio);
+                                        l.Columns[i].Width = Convert.ToInt16(l.Columns[i].Width * widthChangeRatio);
                                     }
                                 }
 

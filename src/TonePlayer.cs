@@ -35,7 +35,7 @@ namespace ZalleDor
             int waveSize = 4;
             // E.g. 100 ms gives 4410 samples and 8820 data bytes; fileSize is then 8856, the
             // 8864-byte total minus the 8 bytes up to and including this field.
-            int numSamples = (int)((decimal)samplesPerSecond * (decimal)msDuration / 1000);
+            int numSamples = (int)((decimal)samplesPerSecond * msDuration / 1000);
             int dataChunkSize = numSamples * frameSize;
             int fileSize = waveSize + headerSize + formatChunkSize + headerSize + dataChunkSize;
 
@@ -56,12 +56,12 @@ namespace ZalleDor
             writer.Write(dataChunkSize);
 
             // Phase step per sample; 700 Hz advances about 0.0997 radians.
-            double theta = frequency * TAU / (double)samplesPerSecond;
+            double theta = frequency * TAU / samplesPerSecond;
 
             double amp = volume >> 2; // amp = volume / 4
             for (int step = 0; step < numSamples; step++)
             {
-                short s = (short)(amp * Math.Sin(theta * (double)step));
+                short s = (short)(amp * Math.Sin(theta * step));
                 writer.Write(s);
             }
 
@@ -109,7 +109,7 @@ namespace ZalleDor
             short frameSize = (short)(tracks * ((bitsPerSample + 7) / 8));
             int bytesPerSecond = samplesPerSecond * frameSize;
             int waveSize = 4;
-            int numSamples = (int)((decimal)samplesPerSecond * (decimal)msDuration / 1000);
+            int numSamples = (int)((decimal)samplesPerSecond * msDuration / 1000);
             int dataChunkSize = numSamples * frameSize;
             int fileSize = waveSize + headerSize + formatChunkSize + headerSize + dataChunkSize;
 
@@ -127,7 +127,7 @@ namespace ZalleDor
             writerDit.Write(0x61746164);
             writerDit.Write(dataChunkSize);
 
-            double theta = frequency * TAU / (double)samplesPerSecond;
+            double theta = frequency * TAU / samplesPerSecond;
 
             double amp = volume >> 2; // amp = volume / 4
                 for (int step = 0; step < numSamples; step++)
@@ -144,7 +144,7 @@ namespace ZalleDor
                     {            
                         tempamp = amp * (numSamples-step) / 120.0;
                     }
-                    short s = (short)(tempamp * Math.Sin(theta * (double)step));
+                    short s = (short)(tempamp * Math.Sin(theta * step));
                     writerDit.Write(s);
                 }
             }
@@ -197,7 +197,7 @@ namespace ZalleDor
                 short frameSize = (short)(tracks * ((bitsPerSample + 7) / 8));
                 int bytesPerSecond = samplesPerSecond * frameSize;
                 int waveSize = 4;
-                int numSamples = (int)((decimal)samplesPerSecond * (decimal)msDuration / 1000);
+                int numSamples = (int)((decimal)samplesPerSecond * msDuration / 1000);
                 int dataChunkSize = numSamples * frameSize;
                 int fileSize = waveSize + headerSize + formatChunkSize + headerSize + dataChunkSize;
 
@@ -215,7 +215,7 @@ namespace ZalleDor
                 writerDash.Write(0x61746164);
                 writerDash.Write(dataChunkSize);
 
-                double theta = frequency * TAU / (double)samplesPerSecond;
+                double theta = frequency * TAU / samplesPerSecond;
 
                 double amp = volume >> 2; // amp = volume / 4
                 for (int step = 0; step < numSamples; step++)
@@ -229,7 +229,7 @@ namespace ZalleDor
                     {
                         tempamp = amp * (numSamples - step) / 120.0;
                     }
-                    short s = (short)(tempamp * Math.Sin(theta * (double)step));
+                    short s = (short)(tempamp * Math.Sin(theta * step));
                     writerDash.Write(s);
                 }
             }

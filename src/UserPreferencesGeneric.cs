@@ -53,8 +53,8 @@ namespace ZalleDor
         {
             fieldtag = fieldtag.ToUpper();
 
-            string prefix = "<" + fieldtag.ToUpper() + ">";
-            string suffix = "</" + fieldtag.ToUpper() + ">";
+            string prefix = "<" + fieldtag + ">";
+            string suffix = "</" + fieldtag + ">";
 
             int pos1 = preferenceData.IndexOf(prefix) + prefix.Length;
             int pos2 = preferenceData.IndexOf(suffix);
@@ -162,7 +162,7 @@ namespace ZalleDor
                 {
                     try
                     {
-                        sr.Write(preferenceData.ToString());
+                        sr.Write(preferenceData);
                         sr.Close();
                         sr.Dispose();
                     }
