@@ -94,10 +94,8 @@ namespace ZalleDor
         if (!DitCreated)
         {
             DitCreated = true;    
-            MemoryStream newStreamDit = new MemoryStream();
-            BinaryWriter newWriterDit = new BinaryWriter(newStreamDit);
-            mStrmDit = newStreamDit;
-            writerDit = newWriterDit;
+            mStrmDit = new MemoryStream();
+            writerDit = new BinaryWriter(mStrmDit);
 
             const double TAU = 2 * Math.PI;
             int formatChunkSize = 16;
@@ -153,7 +151,6 @@ namespace ZalleDor
             Stopwatch s1 = new Stopwatch();
             s1.Start();
             mStrmDit.Seek(0, SeekOrigin.Begin);
-            s1.Start();
             if (synchronis)
                 new SoundPlayer(mStrmDit).PlaySync();
             else
@@ -182,10 +179,8 @@ namespace ZalleDor
             if (!DashCreated)
             {
                 DashCreated = true;
-                MemoryStream newStreamDash = new MemoryStream();
-                BinaryWriter newWriterDash = new BinaryWriter(newStreamDash);
-                mStrmDash = newStreamDash;
-                writerDash = newWriterDash;
+                mStrmDash = new MemoryStream();
+                writerDash = new BinaryWriter(mStrmDash);
 
                 const double TAU = 2 * Math.PI;
                 int formatChunkSize = 16;
@@ -237,7 +232,6 @@ namespace ZalleDor
             Stopwatch s1 = new Stopwatch();
             s1.Start();
             mStrmDash.Seek(0, SeekOrigin.Begin);
-            s1.Start();
             if (synchronis)
                 new SoundPlayer(mStrmDash).PlaySync();
             else

@@ -38,10 +38,9 @@ namespace ZalleDor
                     // "<VOL>" found at 10 gives pos 15.
                     pos = pos + FieldToUpdate.Length + 2;
                     endpos = preferenceData.IndexOf("</" + FieldToUpdate + ">", pos);
-                    string str2;
                     // This is the text from the closing tag onward, so everything after the old
                     // value is kept.
-                    str2 = preferenceData.Substring(preferenceData.Length - (preferenceData.Length - endpos));
+                    string str2 = preferenceData.Substring(endpos);
                     preferenceData = preferenceData.Substring(0, pos) + ValueToUpdate + str2;
                 }
             }
@@ -106,7 +105,7 @@ namespace ZalleDor
                 // leading "\r\n" are cut, e.g. "\r\n<A></A>\r\n<B>1</B>" becomes "\r\n<B>1</B>".
                 if (endtagpos - tagpos2 == 1)
                 {
-                    string s2 = preferenceData.Substring(preferenceData.Length - (preferenceData.Length - endtagpos - endtagname.Length));
+                    string s2 = preferenceData.Substring(endtagpos + endtagname.Length);
                     preferenceData = preferenceData.Substring(0, tagpos) + s2;
                     // Search again from the cut point, because the next entry has moved there.
                     findStartTagPos = tagpos;

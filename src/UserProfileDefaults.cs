@@ -94,13 +94,10 @@ namespace ZalleDor
             // Any exception, such as denied access, ends the attempt with "ERROR".
             try
             {
-                string restOfPathFixed = restOfPath;
-                string[] workingFolderFolders = restOfPathFixed.Split(new Char[] { '\\' });
+                string[] workingFolderFolders = restOfPath.Split(new Char[] { '\\' });
 
                 bool directoryXPExists = false;
-                string buildPath = "";
-
-                buildPath = topFolder;
+                string buildPath = topFolder;
                 ApplicationPath.CheckAndCreateDirectory(buildPath);
 
                 directoryXPExists = ApplicationPath.DirectoryExists(buildPath);
@@ -181,9 +178,7 @@ namespace ZalleDor
             }
 
 
-            string workingEnvVarFolderFixed = "ERROR";
-                workingEnvVarFolderFixed = CreateDirectoryLoop(workingEnvVarFolder, qWorkingFolder);
-                return workingEnvVarFolderFixed;
+            return CreateDirectoryLoop(workingEnvVarFolder, qWorkingFolder);
         }
 
         
