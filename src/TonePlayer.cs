@@ -148,18 +148,18 @@ namespace ZalleDor
             }
 
 
-            Stopwatch s1 = new Stopwatch();
-            s1.Start();
+            Stopwatch stopwatch = new Stopwatch();
+            stopwatch.Start();
             mStrmDit.Seek(0, SeekOrigin.Begin);
             if (synchronis)
                 new SoundPlayer(mStrmDit).PlaySync();
             else
                 new SoundPlayer(mStrmDit).Play();
-            s1.Stop();
+            stopwatch.Stop();
 
             // With PlaySync the elapsed time covers playback, so DitDelay is the time beyond
             // msDuration; Play returns without waiting for playback.
-            DitDelay = (int) s1.ElapsedMilliseconds - msDuration;
+            DitDelay = (int) stopwatch.ElapsedMilliseconds - msDuration;
            
            
 
@@ -229,16 +229,16 @@ namespace ZalleDor
                 }
             }
 
-            Stopwatch s1 = new Stopwatch();
-            s1.Start();
+            Stopwatch stopwatch = new Stopwatch();
+            stopwatch.Start();
             mStrmDash.Seek(0, SeekOrigin.Begin);
             if (synchronis)
                 new SoundPlayer(mStrmDash).PlaySync();
             else
                 new SoundPlayer(mStrmDash).Play();
-            s1.Stop();
+            stopwatch.Stop();
 
-            DashDelay = (int) s1.ElapsedMilliseconds - msDuration;
+            DashDelay = (int) stopwatch.ElapsedMilliseconds - msDuration;
 
         }
 

@@ -96,25 +96,25 @@ namespace ZalleDor
             {
                 string[] workingFolderFolders = restOfPath.Split(new Char[] { '\\' });
 
-                bool directoryXPExists = false;
+                bool directoryExists = false;
                 string buildPath = topFolder;
                 ApplicationPath.CheckAndCreateDirectory(buildPath);
 
-                directoryXPExists = ApplicationPath.DirectoryExists(buildPath);
+                directoryExists = ApplicationPath.DirectoryExists(buildPath);
 
-                if (directoryXPExists)
+                if (directoryExists)
                 {
                     foreach (string folder in workingFolderFolders)
                     {
-                        if (directoryXPExists)
+                        if (directoryExists)
                         {
                             buildPath = buildPath + "\\" + folder;
                             ApplicationPath.CheckAndCreateDirectory(buildPath);
-                            directoryXPExists = ApplicationPath.DirectoryExists(buildPath);
+                            directoryExists = ApplicationPath.DirectoryExists(buildPath);
                         }
                     }
 
-                    if (directoryXPExists)
+                    if (directoryExists)
                         return buildPath;
                 }
                 return "ERROR";
