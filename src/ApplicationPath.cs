@@ -39,7 +39,7 @@ namespace ZalleDor
         {
             try
             {
-                System.IO.File.Move(OldFileName, NewFileName);
+                File.Move(OldFileName, NewFileName);
             }
             catch (Exception ex)
             {
@@ -76,7 +76,7 @@ namespace ZalleDor
         public static void CopyFile(string pathSource,string pathDestination)
         {
             // An existing destination file is overwritten.
-            System.IO.File.Copy(pathSource, pathDestination, true);
+            File.Copy(pathSource, pathDestination, true);
         }
 
         public static void CheckAndCreateDirectory(string d)

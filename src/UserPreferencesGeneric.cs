@@ -1,6 +1,4 @@
 using System;
-using System.Linq;
-using ZalleDor;
 using System.IO;
 using System.Windows.Forms;
 using System.Threading;

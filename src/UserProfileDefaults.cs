@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.IO;
 
 namespace ZalleDor
@@ -25,7 +24,7 @@ namespace ZalleDor
             {
                 // Fall back to the drive root of the program folder, trimmed so "C:\" becomes "C:"
                 // before a backslash is added.
-                workingEnvVarFolder = System.IO.Path.GetPathRoot(AppDomain.CurrentDomain.BaseDirectory);
+                workingEnvVarFolder = Path.GetPathRoot(AppDomain.CurrentDomain.BaseDirectory);
                 if (workingEnvVarFolder.Length > 0)
                 {
                     if (workingEnvVarFolder.Substring(workingEnvVarFolder.Length - 1, 1) == "\\")
