@@ -95,11 +95,10 @@ namespace ZalleDor
             {
                 string[] workingFolderFolders = restOfPath.Split(new Char[] { '\\' });
 
-                bool directoryExists = false;
                 string buildPath = topFolder;
                 ApplicationPath.CheckAndCreateDirectory(buildPath);
 
-                directoryExists = ApplicationPath.DirectoryExists(buildPath);
+                bool directoryExists = ApplicationPath.DirectoryExists(buildPath);
 
                 if (directoryExists)
                 {
